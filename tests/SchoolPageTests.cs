@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Quaretec;
 using Quaretec.Droid;
 using Xamarin.Forms;
@@ -103,5 +105,16 @@ public class SchoolPageTests
         controller.CanGoBack = false;
         activity.OnBackPressed();
         Assert.True(activity.IsFinishing);
+    }
+
+    [Fact]
+    public void LostConnectionShowsWarning()
+    {
+        const string warning = "Warning Message: Please check your Internet connection";
+        Process.Start("ip", "link set v0 down").WaitForExit();
+        for (var i = 0; i < 50 && !output.ToString().Contains(warning); i++)
+            Thread.Sleep(100);
+        Process.Start("ip", "link set v0 up").WaitForExit();
+        Assert.Contains(warning, output.ToString());
     }
 }

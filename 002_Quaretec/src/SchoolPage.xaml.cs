@@ -19,6 +19,7 @@ namespace Quaretec
         public SchoolPage()
         {
             InitializeComponent();
+            CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
         }
 
         /// <summary>
