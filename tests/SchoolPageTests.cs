@@ -28,13 +28,16 @@ public class SchoolPageTests
 
     string Source => ((UrlWebViewSource)browser.Source).Url;
 
-    // Follows a link as the WebView does: true when it is cancelled and opened outside the app.
-    bool Leaves(string url)
+    // Follows a link as the WebView does.
+    WebNavigatingEventArgs Follow(string url)
     {
         var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, url);
         ((IWebViewController)browser).SendNavigating(navigating);
-        return navigating.Cancel && output.ToString().Contains("opened outside the app: " + new Uri(url));
+        return navigating;
     }
+
+    // True when the link is cancelled and opened outside the app.
+    bool Leaves(string url) => Follow(url).Cancel && output.ToString().Contains("opened outside the app: " + new Uri(url));
 
     [Fact]
     public void StartShowsSchoolPageOnStudentLogin()
@@ -85,7 +88,7 @@ public class SchoolPageTests
     public void LoginPageGoesToThanksUntilThanksIsShown()
     {
         Leaves(Student + "StudentIndex.aspx?Stdregno=123");
-        Leaves(Student + "StudentLogin.aspx");
+        Assert.True(Follow(Student + "StudentLogin.aspx").Cancel);
         Assert.Equal(Student + "Thanks.aspx", Source);
         Leaves(Student + "Thanks.aspx");
         browser.Source = Student + "Notice.aspx";

@@ -46,7 +46,7 @@ namespace Quaretec
                 if (e.Url.Contains("Login.aspx") || e.Url.Contains("StudentLogin.aspx"))
                 {
                     Browser.Source = new Uri("https://portal.example/School/Student/Thanks.aspx");
-                    e.Cancel = false;
+                    e.Cancel = true;
                 }
             }
             // A file URL equal to _variableFilePath stays in the WebView, but /DownloadTempPdf/
