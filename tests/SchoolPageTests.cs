@@ -19,8 +19,8 @@ public class SchoolPageTests
 
     public SchoolPageTests()
     {
-        SchoolPage._variableIsAppStart = 0;
-        SchoolPage._variableFilePath = null;
+        SchoolPage.IsAppStart = 0;
+        SchoolPage.FilePath = null;
         Console.SetOut(output);
         activity = FormsAppCompatActivity.Launch<MainActivity>();
         browser = ((NavigationPage)Application.Current.MainPage).CurrentPage.FindByName<WebView>("Browser");
@@ -50,9 +50,9 @@ public class SchoolPageTests
     public void FileLinksLeaveUnlessTheyAreTheFilePath()
     {
         Assert.True(Leaves(Student + "Homework.pdf?id=1"));
-        SchoolPage._variableFilePath = Student + "Notes.docx";
+        SchoolPage.FilePath = Student + "Notes.docx";
         Assert.False(Leaves(Student + "Notes.docx"));
-        SchoolPage._variableFilePath = Student + "DownloadTempPdf/Fee.pdf";
+        SchoolPage.FilePath = Student + "DownloadTempPdf/Fee.pdf";
         Assert.True(Leaves(Student + "DownloadTempPdf/Fee.pdf"));
     }
 

@@ -8,13 +8,13 @@ namespace Quaretec
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SchoolPage : ContentPage
     {
-        public static String _variablePlayerIdIOS;
+        public static string PlayerIdIOS;
         /// <summary>
         /// Set to 1 once a StudentIndex or DashBoard URL is seen and reset to 0 on Thanks.aspx.
         /// While it is 1, login pages are redirected to Thanks.aspx.
         /// </summary>
-        public static int _variableIsAppStart;
-        public static string _variableFilePath;
+        public static int IsAppStart;
+        public static string FilePath;
 
         public SchoolPage()
         {
@@ -39,9 +39,9 @@ namespace Quaretec
             // clears the flag and login is reachable again afterwards.
             if (e.Url.Contains("Thanks.aspx"))
             {
-                _variableIsAppStart = 0;
+                IsAppStart = 0;
             }
-            if (_variableIsAppStart == 1)
+            if (IsAppStart == 1)
             {
                 if (e.Url.Contains("Login.aspx") || e.Url.Contains("StudentLogin.aspx"))
                 {
@@ -49,9 +49,9 @@ namespace Quaretec
                     e.Cancel = true;
                 }
             }
-            // A file URL equal to _variableFilePath stays in the WebView, but /DownloadTempPdf/
+            // A file URL equal to FilePath stays in the WebView, but /DownloadTempPdf/
             // URLs always go out.
-            if (_variableFilePath != e.Url.ToString() || e.Url.Contains("/DownloadTempPdf/"))
+            if (FilePath != e.Url.ToString() || e.Url.Contains("/DownloadTempPdf/"))
             {
                 // Substring match anywhere in the URL, so ".doc" also covers ".docx" and a query
                 // string can trigger it.
@@ -105,7 +105,7 @@ namespace Quaretec
             }
             else if (e.Url.Contains("StudentIndex.aspx"))
             {
-                _variableIsAppStart = 1;
+                IsAppStart = 1;
                 // Leaves only the registration number: ".../StudentIndex.aspx?Stdregno=123" gives
                 // "123". An empty result skips reporting.
                 string userid = e.Url.ToString().Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("?Stdregno=", "");
@@ -116,7 +116,7 @@ namespace Quaretec
                         string playerId = "";
                         if (playerId == "")
                         {
-                            playerId = _variablePlayerIdIOS;
+                            playerId = PlayerIdIOS;
                             // Reassigning Source replaces the pending page with the PlayerIdSave
                             // request.
                             Browser.Source = new Uri("https://portal.example/School/Student/PlayerIdSave.aspx?stdregno=" + userid + "&playerId=" + playerId);
@@ -130,7 +130,7 @@ namespace Quaretec
             }
             else if (e.Url.Contains("DashBoard.aspx?Id="))
             {
-                _variableIsAppStart = 1;
+                IsAppStart = 1;
                 // ".../DashBoard.aspx?Id=45" gives "45".
                 string userid = e.Url.ToString().Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("?Id=", "");
                 if (userid != "")
@@ -141,7 +141,7 @@ namespace Quaretec
                         Browser.Source = new Uri("https://portal.example/School/PageContent/PlayerIdSave.aspx?Id=" + userid + "&playerId=" + playerId);
                         if (playerId == "")
                         {
-                            playerId = _variablePlayerIdIOS;
+                            playerId = PlayerIdIOS;
                             Browser.Source = new Uri("https://portal.example/School/PageContent/PlayerIdSave.aspx?Id=" + userid + "&playerId=" + playerId);
                         }
                     }
