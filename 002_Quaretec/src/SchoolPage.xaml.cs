@@ -51,7 +51,7 @@ namespace Quaretec
             }
             // A file URL equal to FilePath stays in the WebView, but /DownloadTempPdf/
             // URLs always go out.
-            if (FilePath != e.Url.ToString() || e.Url.Contains("/DownloadTempPdf/"))
+            if (FilePath != e.Url || e.Url.Contains("/DownloadTempPdf/"))
             {
                 // Substring match anywhere in the URL, so ".doc" also covers ".docx" and a query
                 // string can trigger it.
@@ -95,7 +95,7 @@ namespace Quaretec
                     Device.OpenUri(new Uri(e.Url));
                     e.Cancel = true;
                 }
-                catch (Exception Ex)
+                catch (Exception)
                 {
 
                     // The navigation is cancelled even when no app can take the UPI link.
@@ -108,7 +108,7 @@ namespace Quaretec
                 IsAppStart = 1;
                 // Leaves only the registration number: ".../StudentIndex.aspx?Stdregno=123" gives
                 // "123". An empty result skips reporting.
-                string userid = e.Url.ToString().Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("?Stdregno=", "");
+                string userid = e.Url.Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("https://portal.example/School/Student/StudentIndex.aspx", "").Replace("?Stdregno=", "");
                 if (userid != "")
                 {
                     try
@@ -122,7 +122,7 @@ namespace Quaretec
                             Browser.Source = new Uri("https://portal.example/School/Student/PlayerIdSave.aspx?stdregno=" + userid + "&playerId=" + playerId);
                         }
                     }
-                    catch (Exception exc)
+                    catch (Exception)
                     {
 
                     }
@@ -132,7 +132,7 @@ namespace Quaretec
             {
                 IsAppStart = 1;
                 // ".../DashBoard.aspx?Id=45" gives "45".
-                string userid = e.Url.ToString().Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("?Id=", "");
+                string userid = e.Url.Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("https://portal.example/School/PageContent/DashBoard.aspx", "").Replace("?Id=", "");
                 if (userid != "")
                 {
                     try
@@ -145,7 +145,7 @@ namespace Quaretec
                             Browser.Source = new Uri("https://portal.example/School/PageContent/PlayerIdSave.aspx?Id=" + userid + "&playerId=" + playerId);
                         }
                     }
-                    catch (Exception exc)
+                    catch (Exception)
                     {
 
                     }
